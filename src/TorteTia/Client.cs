@@ -35,7 +35,7 @@ namespace Ixtarix.DataTran
         private String serverUserPass;
         private String clientUserID = "";
         private String clientFacadeURL = "";
-        private String clientAccountNo;
+        private String clientAccountNo = "";
         private String subCode = "";
         private String subGuid = "";
         private String supplierCode = "";
@@ -428,13 +428,13 @@ namespace Ixtarix.DataTran
                     hash.Add("ClientType", "DotNetWinForm");
                     hash.Add("IP", "");
 
-                    object objReturn = objServerAccesser.DoPostBack("login", "", "login", hash);
+                    object objLoginReturn = objServerAccesser.DoPostBack("login", "", "login", hash);
 
                     if (objServerAccesser.HasError)
                     {
                         return false;
                     }
-                    Hashtable hashResult = objReturn as Hashtable;
+                    Hashtable hashResult = objLoginReturn as Hashtable;
                     if (hashResult.Count == 0)
                     {
                         return false;
