@@ -1,5 +1,5 @@
 // Stand-in for the maker's facade servers, run in-process: service "login" opens and ends sessions,
-// service "RCP" runs SQL on the session's account.
+// service "RCP" runs SQL on the session's account; the other services have files of their own.
 // Each account (dbNumber) is one SQLite database, <dbNumber>.db in the folder named by RCP_DATA
 // (the working folder when it is unset). The database plays SQL Server: only the two statements that
 // Client builds and SQLite lacks (Select Top 0 ... into, and MERGE) are rewritten.
@@ -49,6 +49,8 @@ namespace Ixtarix.RCP.NET
             using (SqliteConnection con = new SqliteConnection("Data Source=" + session.DataFile))
             {
                 con.Open();
+                if (service == "ServerTran")
+                    return ServerTran.Call(con, method, (Hashtable)param);
                 switch (service + "." + method)
                 {
                     case "RCP.GetDataSet":
