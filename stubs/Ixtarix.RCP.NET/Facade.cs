@@ -45,6 +45,8 @@ namespace Ixtarix.RCP.NET
                 sessions.TryRemove(userGuid, out session);
                 return "";
             }
+            if (service == "NewServerTran")
+                return NewServerTran.Call(session.FacadeURL, session.AccountNo, method, (Hashtable)param);
 
             using (SqliteConnection con = new SqliteConnection("Data Source=" + session.DataFile))
             {

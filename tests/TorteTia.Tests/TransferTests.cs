@@ -69,5 +69,33 @@ namespace TorteTia.Tests
             Assert.True(NewClient(branch, hq).GetDataFromServerAndUpdateLocal(0, 1, 1));
             Assert.Equal(new[] { "30001" }, Accounts.Rows(branch, "select count(distinct FCode) from t_Goods"));
         }
+
+        [Fact]
+        public void BranchFacadeDownloadsTheTask()
+        {
+            string hq = Accounts.New("insert into t_Goods values (1,'a'),(2,'b')", Accounts.DataStep(1, "0", ""));
+            string branch = Accounts.New();
+            Assert.True(NewClient(branch, hq).DownloadDataToLocal(1, 1));
+            Assert.Equal(new[] { "1 a", "2 b" }, Accounts.Rows(branch, Accounts.Goods));
+        }
+
+        [Fact]
+        public void BranchFacadeUploadsTheTask()
+        {
+            string hq = Accounts.New();
+            string branch = Accounts.New("insert into t_Goods values (1,'a')", Accounts.DataStep(1, "0", ""));
+            Assert.True(NewClient(branch, hq).UpDataToServer(1, 1, "100"));
+            Assert.Equal(new[] { "1 a" }, Accounts.Rows(hq, Accounts.Goods));
+        }
+
+        [Fact]
+        public void BranchFacadeReportsAFailedDownload()
+        {
+            string hq = Accounts.New(Accounts.DataStep(1, "0", ""));
+            Client client = NewClient(Accounts.New(), hq);
+            client.ServerUserCode = "";
+            Assert.False(client.DownloadDataToLocal(1, 1));
+            Assert.Equal(new[] { "GetDataFromServerAndUpdateLocal 失败" }, reports.Select(e => e.tipInfo));
+        }
     }
 }
