@@ -158,7 +158,7 @@ namespace Ixtarix.DataTran
                         if (Ixtarix.Common.PublicString.OperatorInfo.DBType.ToUpper() == "ORACLE")
                         {
                             row["FSourceSelect"] = row["FSourceSelect"].ToString().Replace("[日期]", " ( to_date('" + Common.GetNowDate() + "','yyyy-MM-dd') ) ");
-                            row["FSourceSelect"] = row["FSourceSelect"].ToString().Replace("[时间]", " ( to_date ('" + Common.GetNowTime() + "','yyyy-MM-dd')) ");
+                            row["FSourceSelect"] = row["FSourceSelect"].ToString().Replace("[时间]", " ( to_date ('" + Common.GetNowTime() + "','hh24:mi:ss')) ");
                         }
                         else
                         {
@@ -174,7 +174,7 @@ namespace Ixtarix.DataTran
                         if (Ixtarix.Common.PublicString.OperatorInfo.DBType.ToUpper() == "ORACLE")
                         {
                             row["FSQL"] = row["FSQL"].ToString().Replace("[日期]", " (to_date ('" + Common.GetNowDate() + "' ,'yyyy-MM-dd')) ");
-                            row["FSQL"] = row["FSQL"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'yyyy-MM-dd')) ");
+                            row["FSQL"] = row["FSQL"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'hh24:mi:ss')) ");
                         }
                         else
                         {
@@ -189,7 +189,7 @@ namespace Ixtarix.DataTran
                         if (serverDataType.ToUpper() == "ORACLE")
                         {
                             row["FTargetSelect"] = row["FTargetSelect"].ToString().Replace("[日期]", " (to_date ('" + Common.GetNowDate() + "' ,'yyyy-MM-dd')) ");
-                            row["FTargetSelect"] = row["FTargetSelect"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'yyyy-MM-dd')) ");
+                            row["FTargetSelect"] = row["FTargetSelect"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'hh24:mi:ss')) ");
                         }
                         else
                         {
@@ -205,7 +205,7 @@ namespace Ixtarix.DataTran
                         if (serverDataType.ToUpper() == "ORACLE")
                         {
                             row["FSourceTable"] = row["FSourceTable"].ToString().Replace("[日期]", " (to_date ('" + Common.GetNowDate() + "' ,'yyyy-MM-dd')) ");
-                            row["FSourceTable"] = row["FSourceTable"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'yyyy-MM-dd')) ");
+                            row["FSourceTable"] = row["FSourceTable"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'hh24:mi:ss')) ");
                         }
                         else
                         {
@@ -220,7 +220,7 @@ namespace Ixtarix.DataTran
                         if (serverDataType.ToUpper() == "ORACLE")
                         {
                             row["FTargetTable"] = row["FTargetTable"].ToString().Replace("[日期]", " (to_date ('" + Common.GetNowDate() + "' ,'yyyy-MM-dd')) ");
-                            row["FTargetTable"] = row["FTargetTable"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'yyyy-MM-dd')) ");
+                            row["FTargetTable"] = row["FTargetTable"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'hh24:mi:ss')) ");
                         }
                         else
                         {
@@ -239,7 +239,7 @@ namespace Ixtarix.DataTran
                             if (Ixtarix.Common.PublicString.OperatorInfo.DBType.ToUpper() == "ORACLE")
                             {
                                 row["FSourceWhere"] = row["FSourceWhere"].ToString().Replace("[日期]", " (to_date ('" + Common.GetNowDate() + "' ,'yyyy-MM-dd')) ");
-                                row["FSourceWhere"] = row["FSourceWhere"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'yyyy-MM-dd')) ");
+                                row["FSourceWhere"] = row["FSourceWhere"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'hh24:mi:ss')) ");
                             }
                             else
                             {
@@ -257,7 +257,7 @@ namespace Ixtarix.DataTran
                             if (serverDataType.ToUpper() == "ORACLE")
                             {
                                 row["FTargetWhere"] = row["FTargetWhere"].ToString().Replace("[日期]", " (to_date ('" + Common.GetNowDate() + "' ,'yyyy-MM-dd')) ");
-                                row["FTargetWhere"] = row["FTargetWhere"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'yyyy-MM-dd')) ");
+                                row["FTargetWhere"] = row["FTargetWhere"].ToString().Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'hh24:mi:ss')) ");
                             }
                             else
                             {
@@ -276,8 +276,16 @@ namespace Ixtarix.DataTran
                     {
                         string strSQL = row["FSQL"].ToString();
                         #region  业务时间替换
-                        strSQL = strSQL.Replace("[日期]", " (Cast ('" + Common.GetNowDate() + "' As DateTime)) ");
-                        strSQL = strSQL.Replace("[时间]", " (Cast ('" + Common.GetNowTime() + "' As DateTime)) ");
+                        if ((row["FCustom5"].ToString() == "1" ? Ixtarix.Common.PublicString.OperatorInfo.DBType : serverDataType).ToUpper() == "ORACLE")
+                        {
+                            strSQL = strSQL.Replace("[日期]", " (to_date ('" + Common.GetNowDate() + "' ,'yyyy-MM-dd')) ");
+                            strSQL = strSQL.Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'hh24:mi:ss')) ");
+                        }
+                        else
+                        {
+                            strSQL = strSQL.Replace("[日期]", " (Cast ('" + Common.GetNowDate() + "' As DateTime)) ");
+                            strSQL = strSQL.Replace("[时间]", " (Cast ('" + Common.GetNowTime() + "' As DateTime)) ");
+                        }
                         strSQL = strSQL.Replace("[机构编号]", "'" + subCode + "'");
                         strSQL = strSQL.Replace("[机构内码]", "'" + subGuid + "'");
                         strSQL = strSQL.Replace("[系统内供应商编号]", "'" + supplierCode + "'");
@@ -669,7 +677,7 @@ namespace Ixtarix.DataTran
                                 if (Ixtarix.Common.PublicString.OperatorInfo.DBType.ToUpper() == "ORACLE")
                                 {
                                     strSQL = strSQL.Replace("[日期]", " (to_date ('" + Common.GetNowDate() + "' ,'yyyy-MM-dd')) ");
-                                    strSQL = strSQL.Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'yyyy-MM-dd hh:mm:ss')) ");
+                                    strSQL = strSQL.Replace("[时间]", " (to_date ('" + Common.GetNowTime() + "' ,'hh24:mi:ss')) ");
                                 }
                                 else
                                 {
@@ -1018,6 +1026,9 @@ namespace Ixtarix.DataTran
                         e.tipInfo = objAccesser.Error.Message;
                         m_execSchedule(e);
                     }
+                    sql = "DROP TABLE " + newTableName;
+                    objAccesser.DoPostBack("RCP", clientUserID, "ExecSQL", sql);
+                    return false;
                 }
                 else
                 {
@@ -1177,6 +1188,9 @@ namespace Ixtarix.DataTran
                         e.tipInfo = objAccesser.Error.Message;
                         m_execSchedule(e);
                     }
+                    sql = "DROP TABLE " + newTableName;
+                    objAccesser.DoPostBack("RCP", clientUserID, "ExecSQL", sql);
+                    return false;
                 }
                 else
                 {
@@ -1273,7 +1287,10 @@ namespace Ixtarix.DataTran
         private void LocalUnlogin()
         {
             if (clientUserID != Ixtarix.Common.PublicString.UserGuid)
+            {
                 objAccesser.DoPostBack("login", clientUserID, "unlogin", "");
+                clientUserID = "";
+            }
 
         }
         /// <summary>
@@ -1332,6 +1349,7 @@ namespace Ixtarix.DataTran
             catch (Exception ex)
             {
                 Common.WriteLog(0, ex.Message);
+                return false;
             }
             finally
             {

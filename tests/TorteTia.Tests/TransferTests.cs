@@ -80,6 +80,18 @@ namespace TorteTia.Tests
         }
 
         [Fact]
+        public void ClientWithItsOwnLoginSignsInAgainForTheNextTransfer()
+        {
+            string hq = Accounts.New("insert into t_Goods values (1,'a')", Accounts.DataStep(1, "1", ""));
+            string branch = Accounts.New();
+            Client client = NewClient(branch, hq);
+            client.ClientFacadeURL = "http://branch";
+            client.ClientAccountNo = branch;
+            Assert.True(client.GetDataFromServerAndUpdateLocal(0, 1, 1));
+            Assert.True(client.GetDataFromServerAndUpdateLocal(0, 1, 1));
+        }
+
+        [Fact]
         public void BranchFacadeUploadsTheTask()
         {
             string hq = Accounts.New();
