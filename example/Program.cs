@@ -14,7 +14,7 @@ if (Directory.Exists(folder))
 Directory.CreateDirectory(folder);
 Environment.SetEnvironmentVariable("RCP_DATA", folder);
 
-string schema = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "DB", "TorteTia_2008", "TorteTia_2008.sql"));
+string schema = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "DB", "TorteTia.sql"));
 string goods = "create table t_Goods (FCode int, FName text)";
 string task = "insert into t_SubTask_Detail (FType,FID,FDetailID,FSQL,FSourceSelect,FSourceTable,FTargetSelect,FTargetTable,FUpdateMode,FTargetKey)"
     + " values ({0},1,1,'0','FCode,FName','t_Goods','FCode,FName','t_Goods','1','FCode')";

@@ -32,7 +32,7 @@ namespace TorteTia.Tests
         {
             string account = "a" + Guid.NewGuid().ToString("N");
             ArrayList list = new ArrayList();
-            list.Add(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "DB", "TorteTia_2008", "TorteTia_2008.sql")));
+            list.Add(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "DB", "TorteTia.sql")));
             list.Add("create table t_Goods (FCode int, FName text)");
             list.AddRange(statements);
             Assert.Equal("", Post(account, "ExecSQLList", list));

@@ -1,4 +1,4 @@
--- TorteTia_2008: the tables that the transfer reads and writes, on the branch and on HQ alike.
+-- TorteTia: the tables that the transfer reads and writes, on the branch and on HQ alike.
 create table t_Log (
     FDate datetime,
     FType int,
