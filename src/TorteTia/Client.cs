@@ -310,8 +310,8 @@ namespace Ixtarix.DataTran
                         row.EndEdit();
                     }
 
-                    DataTable dtTemp2 = objAccesser.DoPostBack("RCP", clientUserID, "GetDataTable", sql, 600, true) as System.Data.DataTable;
-                    dtTemp2.TableName = "Table" + row["FDetailID"].ToString(); dsDetail.Tables.Add(dtTemp2.Copy());
+                    DataTable dtSourceData = objAccesser.DoPostBack("RCP", clientUserID, "GetDataTable", sql, 600, true) as System.Data.DataTable;
+                    dtSourceData.TableName = "Table" + row["FDetailID"].ToString(); dsDetail.Tables.Add(dtSourceData.Copy());
                 }
 
                 //获得数据表后提交到服务器，数据交换过程
@@ -411,11 +411,11 @@ namespace Ixtarix.DataTran
 
 
 
-                String sql = "";
+                String tableName = "";
                 if (mark == 0) //区分是Task下推的还是细节下推的
-                    sql = "t_SubTask_Detail";
+                    tableName = "t_SubTask_Detail";
                 else if (mark == 1)
-                    sql = "t_Task_Detail";
+                    tableName = "t_Task_Detail";
 
                 if (serverFacadeURL.Trim().ToUpper().Substring(0, 4) == "HTTP")
                     objServerAccesser = new Ixtarix.RCP.NET.NetAccesser(serverFacadeURL, emLinkType.emHTTP);
@@ -458,7 +458,7 @@ namespace Ixtarix.DataTran
                 }
 
                 hashTable.Clear();
-                hashTable.Add("tableName", sql);
+                hashTable.Add("tableName", tableName);
                 hashTable.Add("FType", FType);
                 hashTable.Add("FID", FID);
                 hashTable.Add("subCode", subCode);
@@ -484,7 +484,7 @@ namespace Ixtarix.DataTran
 
 
                 hashTable.Clear();
-                hashTable.Add("tableName", sql);
+                hashTable.Add("tableName", tableName);
                 hashTable.Add("FType", FType);
                 hashTable.Add("FID", FID);
                 hashTable.Add("subCode", subCode);
@@ -588,8 +588,8 @@ namespace Ixtarix.DataTran
                 }
                 objServerAccesser.DoPostBack("login", objServerAccesser.UserGuid, "unlogin", "");
 
-                bool bRefre = updateLocal(ds, sql);
-                if (bRefre)
+                bool bRefresh = updateLocal(ds, tableName);
+                if (bRefresh)
                 {
                     strID = "[" + System.DateTime.Now.ToLongTimeString() + "]:下载任务类型_6" + FType.ToString() + "  任务号:" + FID.ToString() + "成功";
                     Common.WriteLog(0, strID);
@@ -600,7 +600,7 @@ namespace Ixtarix.DataTran
                     Common.WriteLog(0, strID);
                 }
 
-                return bRefre;
+                return bRefresh;
                 #endregion
             }
             catch (Exception ex)
@@ -618,7 +618,7 @@ namespace Ixtarix.DataTran
         {
             try
             {
-                bool State0 = true;
+                bool state = true;
                 foreach (DataRow row in thisDataSet.Tables[tableName].Rows)
                 {
                     if (!(row["FSQL"] != DBNull.Value && row["FSQL"] != null && row["FSQL"].ToString() != string.Empty))
@@ -634,10 +634,10 @@ namespace Ixtarix.DataTran
                                 case "0":
                                     #region  数据插入
 
-                                    State0 = InsertData(thisDataSet, row);
+                                    state = InsertData(thisDataSet, row);
 
-                                    if (!State0)
-                                        return State0;
+                                    if (!state)
+                                        return state;
 
 
                                     break;
@@ -647,9 +647,9 @@ namespace Ixtarix.DataTran
                                     #region 数据覆盖
 
 
-                                    State0 = OverrideData(thisDataSet, row);
-                                    if (!State0)
-                                        return State0;
+                                    state = OverrideData(thisDataSet, row);
+                                    if (!state)
+                                        return state;
 
                                     break;
 
@@ -657,9 +657,9 @@ namespace Ixtarix.DataTran
                                 #endregion
                                 case "2": 
                                     #region 删除已有数据前更新
-                                    State0 = DeleteUpdate(thisDataSet, row);
-                                    if (!State0)
-                                        return State0;
+                                    state = DeleteUpdate(thisDataSet, row);
+                                    if (!state)
+                                        return state;
                                     break;
                                 #endregion
                                 default:
@@ -723,12 +723,12 @@ namespace Ixtarix.DataTran
         {
             try
             {
-                string res = "";
+                string sql = "";
                 if (row["FTargetWhere"] == null || row["FTargetWhere"] == DBNull.Value || row["FTargetWhere"].ToString().Trim().Length == 0)
                     throw new Exception("删除更新没有删除条件，终止执行！");
-                res = "delete from " + row["FTargetTable"].ToString() + " Where " + row["FTargetWhere"].ToString();
+                sql = "delete from " + row["FTargetTable"].ToString() + " Where " + row["FTargetWhere"].ToString();
 
-                string reFstring = objAccesser.DoPostBack("RCP", clientUserID, "ExecSQL", res).ToString();
+                string reFstring = objAccesser.DoPostBack("RCP", clientUserID, "ExecSQL", sql).ToString();
                 if (reFstring != string.Empty)
                 {
                     Common.WriteLog(0, reFstring);
@@ -818,19 +818,19 @@ namespace Ixtarix.DataTran
             String[] selectKeyList = row["FTargetSelect"].ToString().Split(',');
             string strUpdString = string.Empty;
             string strInsertString = string.Empty;
-            String tesString = string.Empty;
+            String strTargetInsertString = string.Empty;
             for (int i = 0; i < selectKeyList.Length; i++)
             {
                 {
                     if (i == 0)
                     {
                         strInsertString = newTableName + "." + selectKeyList[i];
-                        tesString = selectKeyList[i];
+                        strTargetInsertString = selectKeyList[i];
                     }
                     else
                     {
                         strInsertString = strInsertString + "," + newTableName + "." + selectKeyList[i];
-                        tesString = tesString + "," + selectKeyList[i];
+                        strTargetInsertString = strTargetInsertString + "," + selectKeyList[i];
                     }
 
 
@@ -877,7 +877,7 @@ namespace Ixtarix.DataTran
             tempSQLString = tempSQLString.Replace("{添加字段列表}", strInsertString);
 
 
-            tempSQLString = tempSQLString.Replace("{目的添加字段列表}", tesString);
+            tempSQLString = tempSQLString.Replace("{目的添加字段列表}", strTargetInsertString);
 
             if (row["FTargetWhere"].ToString().Trim().Length > 0)
                 tempSQLString = tempSQLString.Replace("{目的表条件}", " Where " + row["FTargetWhere"].ToString());
