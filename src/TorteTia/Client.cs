@@ -465,7 +465,6 @@ namespace Ixtarix.DataTran
                 hashTable.Add("subGuid", subGuid);
                 hashTable.Add("subSupplierCode", this.supplierCode);
                 hashTable.Add("subCustomerCode", this.customerCode);
-                DataTable headDataTable = new  System.Data.DataTable();   
                 object objReturn = objServerAccesser.DoPostBack("ServerTran", objServerAccesser.UserGuid, "GetDataFromServerByTask", hashTable, 3600, true);
                 if (objServerAccesser.HasError)
                 {
@@ -480,7 +479,7 @@ namespace Ixtarix.DataTran
                     Common.WriteLog(0, strID);
                     return false;
                 }
-                headDataTable = objReturn as DataTable;
+                DataTable headDataTable = objReturn as DataTable;
 
 
                 hashTable.Clear();
@@ -495,7 +494,6 @@ namespace Ixtarix.DataTran
                 hashTable.Add("PageSize", pageSize);
                 hashTable.Add("PageIndex", 0);
                 int pageIndex = 0;
-                DataTable dtNew = new DataTable();
                 objReturn = objServerAccesser.DoPostBack("ServerTran", objServerAccesser.UserGuid, "GetDataFromServerByStep", hashTable, 3600, true);
                 if (objServerAccesser.HasError)
                 {
@@ -510,7 +508,7 @@ namespace Ixtarix.DataTran
                     Common.WriteLog(0, strID);
                     return false;
                 }
-                dtNew = objReturn as DataTable;
+                DataTable dtNew = objReturn as DataTable;
 
                 if (dtNew.Rows.Count == pageSize)
                 {
@@ -628,7 +626,6 @@ namespace Ixtarix.DataTran
                     switch (row["FSQL"].ToString())
                     {
                         case "0":
-                            string strTableName = row["FSourceTable"].ToString();
                             switch (row["FUpdateMode"].ToString())//临时表的数据同步到本地
                             {
                                 case "0":
@@ -1146,9 +1143,7 @@ namespace Ixtarix.DataTran
                     }
                 }
 
-                DataTable dtNew = new DataTable();
-
-                dtNew = thisDataSet.Tables["Table" + row["FDetailID"].ToString()];//插入临时表作为临时表
+                DataTable dtNew = thisDataSet.Tables["Table" + row["FDetailID"].ToString()];//插入临时表作为临时表
                 dtNew.TableName = newTableName;
                 if (dtNew.Columns.Contains("分页序号"))
                 {

@@ -38,11 +38,8 @@ namespace Ixtarix.DataTran
 
         public static void WriteLog(Int32 FStatement, string FDescription)
         {
-            string commandText = "";
-            string FComputer = "";
-            Microsoft.VisualBasic.Devices.Computer computer = new Microsoft.VisualBasic.Devices.Computer();
-            FComputer = computer.Name;
-            commandText = "Insert Into t_Log (FDate,FType,FDescription,FComputer) ";
+            string FComputer = new Microsoft.VisualBasic.Devices.Computer().Name;
+            string commandText = "Insert Into t_Log (FDate,FType,FDescription,FComputer) ";
             if (PublicString.OperatorInfo.DBType.ToUpper() == "ORACLE")
             {
                 commandText = commandText + " Values (sysdate,'" + FStatement + "','" + FDescription.Replace("'", "''") + "','" + FComputer.Replace("'", "''") + "')";
@@ -54,7 +51,7 @@ namespace Ixtarix.DataTran
             try
             {
                 NetAccesser accesser = new NetAccesser(PublicString.OperatorInfo.facadeURL, PublicString.OperatorInfo.linkType);
-                string str3 = accesser.DoPostBack("RCP", PublicString.UserGuid, "ExecSQL", commandText).ToString();
+                accesser.DoPostBack("RCP", PublicString.UserGuid, "ExecSQL", commandText);
             }
             catch (Exception)
             {
